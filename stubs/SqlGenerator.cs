@@ -44,8 +44,6 @@ namespace NpgsqlProvider
 
         string Binary(DbBinaryExpression e, string op) => "(" + e.Left.Accept(this) + op + e.Right.Accept(this) + ")";
 
-        public override string Visit(DbScanExpression e) => "SELECT * FROM " + From(e, e.Target.Name);
-
         public override string Visit(DbFilterExpression e) => "SELECT * FROM " + From(e.Input) + " WHERE " + e.Predicate.Accept(this);
 
         public override string Visit(DbProjectExpression e)
@@ -108,6 +106,7 @@ namespace NpgsqlProvider
         static string No(DbExpression e) => throw new NotSupportedException(e.ExpressionKind.ToString());
 
         public override string Visit(DbExpression e) => No(e);
+        public override string Visit(DbScanExpression e) => No(e); // From writes a scan as its table.
         public override string Visit(DbApplyExpression e) => No(e);
         public override string Visit(DbArithmeticExpression e) => No(e);
         public override string Visit(DbCaseExpression e) => No(e);
