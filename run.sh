@@ -17,6 +17,7 @@ $psql -d commondata -f src/schema.sql
 case "${1:-}" in
   db) ;;
   test) dotnet test tests ;;
-  example) dotnet build -v q example && mono example/bin/Debug/net48/Example.exe "${2:?customer code (MaKH)}" ;;
+  example) build=$(dotnet build -v q -nologo example) || { echo "$build"; exit 1; }
+    mono example/bin/Debug/net48/Example.exe "${2:?customer code (MaKH)}" ;;
   *) echo "usage: bash run.sh db | test | example MAKH" >&2; exit 2 ;;
 esac
