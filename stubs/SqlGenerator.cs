@@ -38,7 +38,7 @@ namespace NpgsqlProvider
         static string Quote(string name) => "\"" + name.Replace("\"", "\"\"") + "\"";
 
         string From(DbExpression input, string alias) =>
-            (input is DbScanExpression scan ? Quote(scan.Target.Table ?? scan.Target.Name) : "(" + input.Accept(this) + ")") + " AS " + Quote(alias);
+            (input is DbScanExpression scan ? Quote(scan.Target.Table) : "(" + input.Accept(this) + ")") + " AS " + Quote(alias);
 
         string From(DbExpressionBinding input) => From(input.Expression, input.VariableName);
 
@@ -63,8 +63,7 @@ namespace NpgsqlProvider
             if (e.Keys.Count > 0) throw new NotSupportedException("GROUP BY keys");
             var names = ((RowType)((CollectionType)e.ResultType.EdmType).TypeUsage.EdmType).Properties;
             var aggregates = e.Aggregates.Cast<DbFunctionAggregate>().Select((a, i) =>
-                (a.Function.Name == "Max" || a.Function.Name == "Count" ? a.Function.Name.ToUpperInvariant() : throw new NotSupportedException(a.Function.Name))
-                + "(" + a.Arguments[0].Accept(this) + ") AS " + Quote(names[i].Name));
+                (a.Function.Name == "Max" ? "MAX(" : throw new NotSupportedException(a.Function.Name)) + a.Arguments[0].Accept(this) + ") AS " + Quote(names[i].Name));
             return "SELECT " + string.Join(", ", aggregates) + " FROM " + From(e.Input.Expression, e.Input.GroupVariableName);
         }
 
