@@ -10,8 +10,6 @@ namespace Devexpress.XtraTree.CommonData.Tests
         static void Account(int id, string maKH, string runningStatus, string trangThai) =>
             Db.Sql("INSERT INTO \"TaiKhoan\" VALUES (@p0, @p1, @p2, @p3)", id, maKH, runningStatus, trangThai);
 
-        static object RunningStatuses() => Db.Sql("SELECT string_agg(\"ID\" || '=' || coalesce(\"RunningStatus\", '-'), ',' ORDER BY \"ID\") FROM \"TaiKhoan\"");
-
         [Fact]
         public void LookUpAccounts()
         {
@@ -52,10 +50,10 @@ namespace Devexpress.XtraTree.CommonData.Tests
 
             AccountRepository.UpdateRunningStatus(2, "Running");
             AccountRepository.UpdateRunningStatus(0, "Running");
-            Assert.Equal("0=Free,1=Running,2=Running", RunningStatuses());
+            Assert.Equal("0=Free,1=Running,2=Running", Db.Statuses("TaiKhoan", "ID", "RunningStatus"));
 
             AccountRepository.ResetAllRunningStatus();
-            Assert.Equal("0=Free,1=Free,2=Free", RunningStatuses());
+            Assert.Equal("0=Free,1=Free,2=Free", Db.Statuses("TaiKhoan", "ID", "RunningStatus"));
         }
     }
 }

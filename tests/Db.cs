@@ -25,6 +25,10 @@ namespace Devexpress.XtraTree.CommonData.Tests
             }
         }
 
+        /// <summary>Each row of a table as "id=status", by id, with "-" for a null status.</summary>
+        public static object Statuses(string table, string id, string status) =>
+            Sql($"SELECT string_agg(\"{id}\" || '=' || coalesce(\"{status}\", '-'), ',' ORDER BY \"{id}\") FROM \"{table}\"");
+
         public static void Clear() => Sql("TRUNCATE \"TaiKhoan\", \"JoinGroup_Master\", \"JoinGroup_Detail\", \"PostToGroup_Master\", \"PostToGroup_Detail\", "
             + "\"CommentToPost_Master\", \"CommentToPost_Detail\", \"SentMesFriend_Master\", \"SentMesFriend_Detail\"");
     }

@@ -92,8 +92,7 @@ namespace Devexpress.XtraTree.CommonData.Tests
 
         static object Read(Kind k, string sql) => Db.Sql(sql.Replace("@T", k.Table));
 
-        static object DetailStatuses(Kind k) =>
-            Read(k, "SELECT string_agg(\"ID_Detail\" || '=' || coalesce(\"TrangThai\", '-'), ',' ORDER BY \"ID_Detail\") FROM \"@T_Detail\"");
+        static object DetailStatuses(Kind k) => Db.Statuses(k.Table + "_Detail", "ID_Detail", "TrangThai");
 
         [Theory, MemberData(nameof(AllKinds))]
         public void FindJobs(string kind)
