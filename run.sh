@@ -8,6 +8,7 @@ command -v mono >/dev/null || { apt-get update && apt-get install -y mono-comple
 pg=/usr/lib/postgresql/15/bin data=/var/tmp/commondata-pg port=5433
 if ! "$pg/pg_isready" -q -h 127.0.0.1 -p $port; then
   mkdir -p $data && chown postgres $data
+  rm -f $data/postmaster.pid /tmp/.s.PGSQL.$port.lock  # left by a server that was killed
   [ -f $data/PG_VERSION ] || runuser -u postgres -- "$pg/initdb" -A trust -U postgres -D $data >/dev/null
   runuser -u postgres -- "$pg/pg_ctl" -w -D $data -l $data/log -o "-h 127.0.0.1 -p $port -k /tmp" start >/dev/null
 fi
