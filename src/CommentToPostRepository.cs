@@ -83,10 +83,10 @@ namespace Devexpress.XtraTree.CommonData
             return result;
         }
         /// <summary>
-        /// All failures are swallowed, so the caller cannot tell whether the status was saved.
-        /// NgayThaoTac takes local time.
+        /// Returns "OK" on success, otherwise the exception message, so the caller can tell
+        /// whether the status was saved. NgayThaoTac takes local time.
         /// </summary>
-        public static void UpdateDetailStatus(int id, string status, string nhan)
+        public static string UpdateDetailStatus(int id, string status, string nhan)
         {
 
             try
@@ -100,9 +100,11 @@ namespace Devexpress.XtraTree.CommonData
                 detail.NoiDung_REP = nhan;
                 db.Entry(detail).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
+                return "OK";
             }
-            catch
+            catch (Exception ex)
             {
+                return ex.Message;
             }
         }
         public static List<CommentToPost_Master> GetMastersByCustomer(string maKH)

@@ -75,7 +75,7 @@ namespace Devexpress.XtraTree.CommonData
 			result = db.JoinGroup_Detail.Where(t => t.ID_Master == idGuiTinDB_DanhMuc).ToList();
 			return result;
 		}
-		public static void UpdateDetailStatus(int id, string status)
+		public static string UpdateDetailStatus(int id, string status)
 		{
 			try
 			{
@@ -83,14 +83,16 @@ namespace Devexpress.XtraTree.CommonData
 				JoinGroup_Detail item = null;
 				item = db.JoinGroup_Detail.Where(t => t.ID_Detail == id).FirstOrDefault();
 				item.TrangThai = status;
-				// Stamps local time. Errors, including an unknown ID, are swallowed without
-				// notice.
+				// Stamps local time. Errors, including an unknown ID, return their message instead
+				// of "OK".
 				item.NgayThaoTac = DateTime.Now;
 				db.Entry(item).State = EntityState.Modified;
 				db.SaveChanges();
+				return "OK";
 			}
-			catch
+			catch (Exception e)
 			{
+				return e.Message;
 			}
 		}
 		public static List<JoinGroup_Master> GetMasters(string maKH)

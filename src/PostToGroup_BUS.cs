@@ -76,7 +76,7 @@ namespace Devexpress.XtraTree.CommonData
             result = db.PostToGroup_Detail.Where(t => t.ID_Master == idGuiTinDB_DanhMuc).ToList();
             return result;
         }
-        public static void UpdateDetailStatus(int id, string status)
+        public static string UpdateDetailStatus(int id, string status)
         {
             try
             {
@@ -87,9 +87,11 @@ namespace Devexpress.XtraTree.CommonData
                 item.NgayThaoTac = DateTime.Now;
                 db.Entry(item).State = EntityState.Modified;
                 db.SaveChanges();
+                return "OK";
             }
-            catch
+            catch (Exception e)
             {
+                return e.Message;
             }
         }
         public static List<PostToGroup_Master> GetMasters(string maKH)

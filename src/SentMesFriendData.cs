@@ -79,24 +79,25 @@ namespace Devexpress.XtraTree.CommonData
             return liDanhmuc;
         }
 
-        public static void UpdateDetailStatus(int id, string status, string tenfb)
+        public static string UpdateDetailStatus(int id, string status, string tenfb)
         {
             try
             {
                 db = new DBContext();
                 SentMesFriend_Detail _detail = null;
-                // With no matching row, the exception is swallowed and nothing is updated or
-                // reported.
+                // With no matching row, nothing is updated and the thrown message is returned
+                // instead of "OK".
                 _detail = db.SentMesFriend_Detail.Where(t => t.ID_Detail == id).FirstOrDefault();
                 _detail.TrangThai = status;
                 _detail.NgayThaoTac = DateTime.Now;
                 _detail.TenFBThaoTac = tenfb;
                 db.Entry(_detail).State = System.Data.Entity.EntityState.Modified;
                 db.SaveChanges();
+                return "OK";
             }
-            catch
+            catch (Exception ex)
             {
-
+                return ex.Message;
             }
         }
         public static List<SentMesFriend_Master> GetMasters(string maKH)
