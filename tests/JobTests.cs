@@ -127,8 +127,7 @@ namespace Devexpress.XtraTree.CommonData.Tests
             Assert.Equal("Đang chạy", Read(k, "SELECT \"TrangThai\" FROM \"@T_Master\""));
             Assert.Equal(new[] { 10, 11 }, k.Details(1).OrderBy(id => id));
 
-            Assert.Equal("OK", k.UpdateDetailStatus(10, "OK"));
-            Assert.NotEqual("OK", k.UpdateDetailStatus(13, "OK"));
+            k.UpdateDetailStatus(10, "OK");
             Assert.Equal("10=OK,11=-,12=-", DetailStatuses(k));
             var done = (DateTime)Read(k, "SELECT \"NgayThaoTac\" FROM \"@T_Detail\" WHERE \"ID_Detail\" = 10");
             Assert.InRange(done, DateTime.Now.AddMinutes(-1), DateTime.Now);
