@@ -74,11 +74,11 @@ namespace Devexpress.XtraTree.CommonData
             }
 
         }
-        public static List<CommentToPost_Detail> GetDetailsByMaster(int idGuiTinDB_DanhMuc)
+        public static List<CommentToPost_Detail> GetDetailsByMaster(int idMaster)
         {
             db = new DBContext();
             var result = (from t in db.CommentToPost_Detail
-                          where t.ID_Master == idGuiTinDB_DanhMuc
+                          where t.ID_Master == idMaster
                           select t).ToList();
             return result;
         }

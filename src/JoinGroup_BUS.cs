@@ -68,11 +68,11 @@ namespace Devexpress.XtraTree.CommonData
 				return e.Message;
 			}
 		}
-		public static List<JoinGroup_Detail> GetDetails(int idGuiTinDB_DanhMuc)
+		public static List<JoinGroup_Detail> GetDetails(int idMaster)
 		{
 			db = new DBContext();
 			List<JoinGroup_Detail> result = null;
-			result = db.JoinGroup_Detail.Where(t => t.ID_Master == idGuiTinDB_DanhMuc).ToList();
+			result = db.JoinGroup_Detail.Where(t => t.ID_Master == idMaster).ToList();
 			return result;
 		}
 		public static string UpdateDetailStatus(int id, string status)

@@ -69,11 +69,11 @@ namespace Devexpress.XtraTree.CommonData
                 return e.Message;
             }
         }
-        public static List<PostToGroup_Detail> GetDetails(int idGuiTinDB_DanhMuc)
+        public static List<PostToGroup_Detail> GetDetails(int idMaster)
         {
             db = new DBContext();
             List<PostToGroup_Detail> result = null;
-            result = db.PostToGroup_Detail.Where(t => t.ID_Master == idGuiTinDB_DanhMuc).ToList();
+            result = db.PostToGroup_Detail.Where(t => t.ID_Master == idMaster).ToList();
             return result;
         }
         public static string UpdateDetailStatus(int id, string status)

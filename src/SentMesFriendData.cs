@@ -71,11 +71,11 @@ namespace Devexpress.XtraTree.CommonData
 
         }
         //===================================== SentMesFriend_Detail ===========================================
-        public static List<SentMesFriend_Detail> GetDetails(int idGuiTinDB_DanhMuc)
+        public static List<SentMesFriend_Detail> GetDetails(int idMaster)
         {
             db = new DBContext();
             List<SentMesFriend_Detail> liDanhmuc = null;
-            liDanhmuc = db.SentMesFriend_Detail.Where(t => t.ID_Master == idGuiTinDB_DanhMuc).ToList();
+            liDanhmuc = db.SentMesFriend_Detail.Where(t => t.ID_Master == idMaster).ToList();
             return liDanhmuc;
         }
 
