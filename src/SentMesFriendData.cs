@@ -154,20 +154,20 @@ namespace Devexpress.XtraTree.CommonData
         {
             try
             {
-                SentMesFriendData.db = new DBContext();
+                db = new DBContext();
                 SentMesFriend_Master Master = null;
-                Master = SentMesFriendData.db.SentMesFriend_Master.Where(t => t.ID_Master == idDanhMuc).FirstOrDefault();
+                Master = db.SentMesFriend_Master.Where(t => t.ID_Master == idDanhMuc).FirstOrDefault();
                 // Must match the literal GetUnfinishedMasters filters on, so a reset batch shows
                 // up there again.
                 Master.TrangThai = "Chưa hoàn thành";
-                SentMesFriendData.db.Entry(Master).State = System.Data.Entity.EntityState.Modified;
-                SentMesFriendData.db.SaveChanges();
+                db.Entry(Master).State = System.Data.Entity.EntityState.Modified;
+                db.SaveChanges();
 
 
 
-                SentMesFriendData.db = new DBContext();
+                db = new DBContext();
                 List<SentMesFriend_Detail> _detail = null;
-                _detail = SentMesFriendData.db.SentMesFriend_Detail.Where(t => t.ID_Master == idDanhMuc).ToList();
+                _detail = db.SentMesFriend_Detail.Where(t => t.ID_Master == idDanhMuc).ToList();
                 if (_detail != null)
                 {
                     foreach (SentMesFriend_Detail de in _detail)
@@ -175,8 +175,8 @@ namespace Devexpress.XtraTree.CommonData
                         // A null status marks the recipient as not yet sent. Each row is saved
                         // separately.
                         de.TrangThai = null;
-                        SentMesFriendData.db.Entry(de).State = System.Data.Entity.EntityState.Modified;
-                        SentMesFriendData.db.SaveChanges();
+                        db.Entry(de).State = System.Data.Entity.EntityState.Modified;
+                        db.SaveChanges();
                     }
                 }
                 return "OK";
